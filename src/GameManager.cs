@@ -1013,6 +1013,7 @@ public class GameManager : MonoBehaviour
         // 0..11.
         slice.GetComponent<WorldSliceController>().RotPosition = _sliceCount;
         slice.name = "WorldSlice_" + _sliceCount;
+        WorldSlicelist.Add( slice );
 
         _sliceCount ++;
     }
