@@ -9,6 +9,9 @@ using UnityEngine.UI;
 
 public class Host
 {
+    // A key is pressed for one frame and released in the next, before the next command.
+    private const float KeyRelease = 1.5f / 60;
+
     private readonly TextWriter _output;
     private readonly Dictionary<object, string> _shown = new Dictionary<object, string>();
 
@@ -35,11 +38,11 @@ public class Host
             case "left":
             case "right":
                 Input.SetAxis("Horizontal", words[0] == "left" ? -1 : 1);
-                return 0;
+                return KeyRelease;
             case "submit":
             case "cancel":
                 Input.SetAxis(words[0] == "submit" ? "Submit" : "Cancel", 1);
-                return 0;
+                return KeyRelease;
             case "touch" when words.Length == 3:
                 Input.BeginTouch(Number(words[1]), Number(words[2]));
                 return 0;

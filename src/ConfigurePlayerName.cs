@@ -32,11 +32,12 @@ public class ConfigurePlayerName : MonoBehaviour
     public void SetPlayerName(string name)
     {
         PlayerPrefs.SetString("PlayerName", name);
+        _playerName = name;
         _gameManager.MainMenuButtons.Find(x => x.name == "Window_SetPlayerName").SetActive(false);
     }
 
     /// <summary>
-    /// Holds only the name loaded when the window opened, not one saved afterward.
+    /// The name loaded when the window opened, or the one saved since.
     /// </summary>
     public string GetPlayerName()
     {
