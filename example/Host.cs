@@ -136,7 +136,7 @@ public class Host
         }
     }
 
-    /// <summary>Prints each window or button shown or hidden, each text, colour and sprite changed, and each animator's change.</summary>
+    /// <summary>Prints each window or button shown or hidden, each text, colour and sprite changed, each animator's change, and the sound.</summary>
     private void Report(bool print)
     {
         GameObject canvas = Engine.All().FirstOrDefault(go => go.name == "Canvas");
@@ -154,6 +154,11 @@ public class Host
             if (animation != null && Changed(animation, animation.isPlaying.ToString()) && animation.isPlaying && known && !shownOrHidden)
             {
                 lines.Add(name + " animates");
+            }
+            InputField field = gameObject.GetComponent<InputField>();
+            if (field != null && Changed(field, field.text) && known)
+            {
+                lines.Add(name + ": " + field.text);
             }
             Text text = gameObject.GetComponent<Text>();
             if (text != null && Changed(text, text.text) && (known || text.text != string.Empty))
@@ -184,6 +189,13 @@ public class Host
                     lines.Add(name + ": " + trigger);
                     animator.ResetTrigger(trigger);
                 }
+            }
+        }
+        foreach (AudioSource audio in Engine.All().Select(go => go.GetComponent<AudioSource>()).Where(a => a != null))
+        {
+            if (Changed(audio, audio.isPlaying + " " + audio.mute) && print)
+            {
+                lines.Add(audio.name + ": " + (audio.isPlaying ? "playing" : "stopped") + (audio.mute ? ", muted" : ""));
             }
         }
         if (print)
