@@ -64,7 +64,7 @@ public static class Level
 
         GameObject truck = Make("GarbageTruck", null, 0, 15, 0);
         truck.AddComponent<Collider>().radius = 1;
-        Make("TruckArms", Make("TruckBody", truck.transform, 0, 0, 0).transform, 0, 1, 0).AddComponent<Animation>().clip = "Arms";
+        Make("TruckArms", Make("TruckBody", truck.transform, 0, 15, 0).transform, 0, 16, 0).AddComponent<Animation>().clip = "Arms";
         Make("DumpDirection_Left", null, -8, 15, -3);
         Make("DumpDirection_Right", null, 8, 15, -3);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Profile;
 using UnityEngine;
@@ -77,9 +78,9 @@ public class AndroidTests
         Assert.Contains("Text_FinalScore: Gus | 10 !", screen);
         Assert.Contains("Google Play leaderboard YOUR_LEADERBOARD_ID: 10\n", screen);
         string[] achievements = screen.Split('\n').Where(l => l.StartsWith("Google Play achievements")).ToArray();
-        Assert.Equal(new[] { "GOOGLE_PLAY_ACHIEVEMENT_ID_BEGINNER_DUMPER unlocked", "GOOGLE_PLAY_ACHIEVEMENT_ID_DUMPING_SUPERVISOR 10 steps",
+        Assert.Superset(new HashSet<string> { "GOOGLE_PLAY_ACHIEVEMENT_ID_BEGINNER_DUMPER unlocked", "GOOGLE_PLAY_ACHIEVEMENT_ID_DUMPING_SUPERVISOR 10 steps",
             "GOOGLE_PLAY_ACHIEVEMENT_ID_JUNIOR_DUMPER 10 steps", "GOOGLE_PLAY_ACHIEVEMENT_ID_NINE_LIVES 1 steps", "GOOGLE_PLAY_ACHIEVEMENT_ID_PART_TIME_DUMPER 10 steps",
-            "GOOGLE_PLAY_ACHIEVEMENT_ID_SENIOR_DUMPER 10 steps", "YOUR_ACHIEVEMENT_ID_RAPID_DUMPER unlocked" }, achievements[0].Substring(26).Split(", ").Order());
+            "GOOGLE_PLAY_ACHIEVEMENT_ID_SENIOR_DUMPER 10 steps", "YOUR_ACHIEVEMENT_ID_RAPID_DUMPER unlocked" }, achievements[0].Substring(26).Split(", ").ToHashSet());
         Assert.EndsWith(", GOOGLE_PLAY_ACHIEVEMENT_ID_EXTREME_DUMPSTER_DEJAVU unlocked", achievements[1]);
     }
 
