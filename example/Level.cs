@@ -78,7 +78,7 @@ public static class Level
         // The screen
         GameObject canvas = Make("Canvas", null);
         ConfigurePlayerName configurePlayerName = canvas.AddComponent<ConfigurePlayerName>();
-        Make("Window_Pause", canvas.transform);
+        GameObject pause = Make("Window_Pause", canvas.transform);
 
         GameObject inGameScore = Make("Window_InGameScore", canvas.transform, active: false);
         GameObject timerBar = Make("TimerBar", canvas.transform, active: false);
@@ -162,7 +162,7 @@ public static class Level
         gameManager.ButtonAudio_Music = Button("Button_Music", sound.transform, gameManager.ToggleSound_Music);
         gameManager.ButtonAudio_General = Button("Button_Sound", sound.transform, gameManager.ToggleSound_General);
         gameManager.WindowInGameScore = inGameScore;
-        gameManager.WindowPause = GameObject.Find("Window_Pause");
+        gameManager.WindowPause = pause;
         gameManager.WindowQuitDialogue = quitDialogue;
         gameManager.WindowGameOverDialogue = gameOver;
         gameManager.WindowMainMenu = mainMenu;

@@ -95,12 +95,12 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get { return new Rect { width = sizeDelta.x, height = sizeDelta.y }; }
+            get { return new Rect { width = sizeDelta.x }; }
         }
     }
 
     public struct Rect
     {
-        public float width, height;
+        public float width;
     }
 }
