@@ -84,7 +84,7 @@ namespace UnityEngine
 
             Time.deltaTime = frameTime;
             Send(Started(), "Update");
-            foreach (Component component in Active().SelectMany(go => go.components).ToList())
+            foreach (Component component in ActiveComponents().ToList())
             {
                 component.Tick(frameTime);
             }
@@ -116,6 +116,12 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Active()
         {
             return Roots.ToList().SelectMany(root => Tree(root, true));
+        }
+
+        /// <summary>The components of the active objects, in scene order.</summary>
+        internal static IEnumerable<Component> ActiveComponents()
+        {
+            return Active().SelectMany(go => go.components);
         }
 
         private static IEnumerable<GameObject> Tree(GameObject gameObject, bool activeOnly)
@@ -180,7 +186,7 @@ namespace UnityEngine
         private static void StartPending()
         {
             List<Component> pending;
-            while ((pending = Active().SelectMany(go => go.components).Where(c => c.awoken && !c.started).OrderBy(c => c.sequence).ToList()).Count > 0)
+            while ((pending = ActiveComponents().Where(c => c.awoken && !c.started).OrderBy(c => c.sequence).ToList()).Count > 0)
             {
                 foreach (Component component in pending)
                 {
@@ -192,7 +198,7 @@ namespace UnityEngine
 
         private static List<Component> Started()
         {
-            return Active().SelectMany(go => go.components).Where(c => c.started && c is MonoBehaviour).OrderBy(c => c.sequence).ToList();
+            return ActiveComponents().Where(c => c.started && c is MonoBehaviour).OrderBy(c => c.sequence).ToList();
         }
 
         private static void Send(List<Component> components, string message)
@@ -234,7 +240,7 @@ namespace UnityEngine
         /// <summary>Rigidbodies move by their velocity; colliders that first touch get OnTriggerEnter.</summary>
         private static void StepPhysics()
         {
-            List<Component> components = Active().SelectMany(go => go.components).ToList();
+            List<Component> components = ActiveComponents().ToList();
             foreach (Rigidbody body in components.OfType<Rigidbody>().Where(b => !b.isKinematic))
             {
                 body.transform.position = body.transform.position + body.velocity * FixedStep;

@@ -36,7 +36,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.Active().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            return Engine.ActiveComponents().OfType<T>().FirstOrDefault();
         }
 
         private static bool IsNull(Object o)
