@@ -16,15 +16,13 @@ public class ConfigurePlayerName : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Returning here leaves _gameManager unset on Android, so the other methods here cannot be
-        // used on that platform.
+        _gameManager = FindObjectOfType<GameManager>();
+
         if (Application.platform == RuntimePlatform.Android)
         {
             // don't display the player name window on Android
             return;
         }
-
-        _gameManager = FindObjectOfType<GameManager>();
 
         DisplayPlayerNameWindow();
     }

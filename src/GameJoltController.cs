@@ -67,7 +67,8 @@ public class GameJoltController : MonoBehaviour {
 		_gameManager.ToggleGameJoltButtons (false);
 
 		if (Manager.Instance.CurrentUser != null || this.SignedIn) {
-			Manager.Instance.CurrentUser.SignOut ();
+			if (Manager.Instance.CurrentUser != null)
+				Manager.Instance.CurrentUser.SignOut ();
 			this.SignedIn = false;
 		}
 	}
@@ -121,7 +122,9 @@ public class GameJoltController : MonoBehaviour {
 	public void ToggleLeaderboard(GameObject leaderboard) {
 		_gameManager.Audio_UIClick.Play ();
 
-		if (!leaderboard.activeSelf) {
+		leaderboard.SetActive (!leaderboard.activeSelf);
+
+		if (leaderboard.activeSelf) {
 			PopulateLeadboard ();
 			leaderboard.GetComponent<Animation>().Play ();
 			_gameManager.WindowMainMenu.SetActive (false);
@@ -145,8 +148,6 @@ public class GameJoltController : MonoBehaviour {
 				_gameManager.ButtonMenu.SetActive (true);
 			}
 		}
-
-		leaderboard.SetActive (!leaderboard.activeSelf);
 	}
 
 	public void SubmitScore (int amount) {
@@ -188,8 +189,10 @@ public class GameJoltController : MonoBehaviour {
 
 	public void UnlockAchievement(int id, string name) {
 		Trophies.Unlock (id, (bool success) => {
-			AchievementNotification.GetComponentInChildren<Text>().text = string.Format("{0} Achievement Unlocked!", name);
-			AchievementNotification.GetComponent<Animator>().SetTrigger("ShowAchievement");
+			if (success) {
+				AchievementNotification.GetComponentInChildren<Text>().text = string.Format("{0} Achievement Unlocked!", name);
+				AchievementNotification.GetComponent<Animator>().SetTrigger("ShowAchievement");
+			}
 		});
 	}
 

@@ -45,6 +45,8 @@ public class AndroidTests
 
         new Play(RuntimePlatform.Android);
         Assert.Equal("Sign In", GameObject.Find("Android_Login_Text").GetComponent<UnityEngine.UI.Text>().text);
+        Object.FindObjectOfType<ConfigurePlayerName>().SetPlayerName("Gus");
+        Assert.Equal("Gus", PlayerPrefs.GetString("PlayerName"));
     }
 
     [Fact]

@@ -40,7 +40,11 @@ public class GameJoltTests
         play = new Play();
         play.Do("click GameJolt_SignIn", "wait 0.1");
         Assert.DoesNotContain("GameJolt_SignIn", play.Screen());
-        Assert.False(Object.FindObjectOfType<GameJoltController>().SignedIn);
+        GameJoltController gameJolt = Object.FindObjectOfType<GameJoltController>();
+        Assert.False(gameJolt.SignedIn);
+        gameJolt.SignedIn = true;
+        gameJolt.SignOut();
+        Assert.False(gameJolt.SignedIn);
     }
 
     [Fact]
@@ -121,7 +125,7 @@ public class GameJoltTests
     }
 
     [Fact]
-    public void TrophyRulesUnlockOnePerRoundExactScoresUnlessHigherAndStreaksOnce()
+    public void TrophyRulesUnlockEachTotalCrossedExactScoresUnlessHigherAndStreaksOnce()
     {
         Play play = new Play(gameJoltUser: "Ann");
         play.Do("click GameJolt_SignIn", "wait 0.1");
@@ -137,7 +141,11 @@ public class GameJoltTests
         achievements.HandleSingleGameAchievements(50);
         play.Do("wait 0.1");
 
-        string[] unlocked = play.Screen().Split('\n').Where(l => l.EndsWith("Unlocked!")).ToArray();
-        Assert.Equal(new[] { "Junior Dumper", "Dumpster DejaVu", "Advanced Dumper" }, unlocked.Select(l => l.Substring(30, l.Length - 52)));
+        string[] shown = play.Screen().Split('\n').Where(l => l.EndsWith("Unlocked!")).ToArray();
+        Assert.Equal(new[] { "Senior Dumper", "Dumpster DejaVu", "Advanced Dumper" }, shown.Select(l => l.Substring(30, l.Length - 52)));
+        Trophy[] trophies = null;
+        Trophies.Get(t => trophies = t);
+        play.Do("wait 0");
+        Assert.Equal(new[] { "Junior Dumper", "Senior Dumper", "Dumpster DejaVu", "Advanced Dumper" }, trophies.Where(t => t.Unlocked).Select(t => t.Title));
     }
 }

@@ -58,8 +58,8 @@ namespace Profile
             // populate the achievements from the online database
             FindObjectOfType<GameJoltController>().PopulateAchievements();
 
-            gameObject.GetComponent<Animation>().Play();
             gameObject.SetActive(true);
+            gameObject.GetComponent<Animation>().Play();
         }
 
         /// <summary>
@@ -90,15 +90,15 @@ namespace Profile
                 {
                     _gameJoltController.UnlockAchievement(_achievements.Find(x => x.Name == "Part Time Dumper").GameJoltId, "Part Time Dumper");
                 }
-                else if (lifetimeDumpsters < 1000 && lifetimeDumpsters + score >= 1000)
+                if (lifetimeDumpsters < 1000 && lifetimeDumpsters + score >= 1000)
                 {
                     _gameJoltController.UnlockAchievement(_achievements.Find(x => x.Name == "Junior Dumper").GameJoltId, "Junior Dumper");
                 }
-                else if (lifetimeDumpsters < 2000 && lifetimeDumpsters + score >= 2000)
+                if (lifetimeDumpsters < 2000 && lifetimeDumpsters + score >= 2000)
                 {
                     _gameJoltController.UnlockAchievement(_achievements.Find(x => x.Name == "Senior Dumper").GameJoltId, "Senior Dumper");
                 }
-                else if (lifetimeDumpsters < 5000 && lifetimeDumpsters + score >= 5000)
+                if (lifetimeDumpsters < 5000 && lifetimeDumpsters + score >= 5000)
                 {
                     _gameJoltController.UnlockAchievement(_achievements.Find(x => x.Name == "Dumping Supervisor").GameJoltId, "Dumping Supervisor");
                 }
