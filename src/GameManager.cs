@@ -124,9 +124,9 @@ public class GameManager : MonoBehaviour
         }
 
 		GameObject[] gos = GameObject.FindGameObjectsWithTag( buttontag );
-        foreach (GameObject goss in gos)
+        foreach (GameObject go in gos)
 		{
-	        goss.gameObject.SetActive(false);
+	        go.SetActive(false);
         }
 
         foreach (GameObject menubut in MainMenuButtons)
@@ -251,7 +251,7 @@ public class GameManager : MonoBehaviour
                 WindowGameOverDialogue.SetActive(true);
                 WindowGameOverDialogue.GetComponent<Animation>().Play();
                 EventSystem.current.SetSelectedGameObject(
-                    GameObject.Find("Canvas").transform.FindChild("Window_GameOver").transform.Find("Button_Restart").gameObject);
+                    GameObject.Find("Canvas").transform.FindChild("Window_GameOver").Find("Button_Restart").gameObject);
             }
 
         }
@@ -273,7 +273,7 @@ public class GameManager : MonoBehaviour
 
             if(_isGoogleTV)
             {
-                EventSystem.current.SetSelectedGameObject( GameObject.Find("Button_StartGame").gameObject );
+                EventSystem.current.SetSelectedGameObject( GameObject.Find("Button_StartGame") );
                 
             }
             else
@@ -495,10 +495,8 @@ public class GameManager : MonoBehaviour
 
     public void ToggleSound_Music()
     {
-        bool b = true;
         Audio_UIClick.Play();
-        bool state = _soundEnabled_Music;
-        if ( !state )
+        if ( !_soundEnabled_Music )
         {
             _soundEnabled_Music = true;
             PlayerPrefs.SetInt("SoundEnabled", 1);
@@ -506,7 +504,7 @@ public class GameManager : MonoBehaviour
 
             Audio_Music.Play();
         }
-        else if (state == b)
+        else
         {
             _soundEnabled_Music = false;
             PlayerPrefs.SetInt("SoundEnabled", 0);
@@ -602,10 +600,10 @@ public class GameManager : MonoBehaviour
         // The bar width is scaled from 25 seconds to 800 units, so 25 s left gives 800 and 10 s
         // gives 320. Time bonuses can push the rest above 25, and the clamp then holds the bar at
         // full width.
-        TimerBar.GetComponent<RectTransform>().sizeDelta = new Vector2( Mathf.Clamp( 800.0f * (float.Parse(_roundedRestSeconds.ToString()) / 25f), 0.0f, 800.0f), 50);
+        TimerBar.GetComponent<RectTransform>().sizeDelta = new Vector2( Mathf.Clamp( 800.0f * (_roundedRestSeconds / 25f), 0.0f, 800.0f), 50);
 
         // Update pitch of Music to make things more interesting
-        Audio_Music.pitch = 1.0f + ( Mathf.Abs( float.Parse(_roundedRestSeconds.ToString()) - 25.0f) / 100.0f );
+        Audio_Music.pitch = 1.0f + ( Mathf.Abs( _roundedRestSeconds - 25.0f) / 100.0f );
 
         float w = Mathf.Round( TimerBar.GetComponent<RectTransform>().rect.width );
         // The thresholds split the 800-unit bar into thirds of roughly 267 units and then halve
@@ -652,7 +650,7 @@ public class GameManager : MonoBehaviour
             _startTime = Time.time;
             // The countdown resumes from the value the last UpdateGameTimer call left behind.
             // ResetGame sets this value to 25 so that a fresh start begins full.
-            _countDownSeconds = int.Parse(_roundedRestSeconds.ToString());
+            _countDownSeconds = _roundedRestSeconds;
             _gamePaused = false;
         }
 
@@ -796,7 +794,7 @@ public class GameManager : MonoBehaviour
             if ( EventSystem.current.currentSelectedGameObject != null)
             {
                 PointerEventData p = new PointerEventData(EventSystem.current);
-                ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject.gameObject, p, ExecuteEvents.pointerEnterHandler); 
+                ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, p, ExecuteEvents.pointerEnterHandler); 
             }
         }
 
@@ -1066,12 +1064,12 @@ public class GameManager : MonoBehaviour
         WriteDebug("Entered Toggle Main Menu");
         if ( !show )
         {
-            WindowMainMenu.gameObject.SetActive( false );
+            WindowMainMenu.SetActive( false );
         }
         else
         {
-            WindowMainMenu.gameObject.SetActive( true );
-            WindowMainMenu.transform.gameObject.GetComponent<Animation>().Play();
+            WindowMainMenu.SetActive( true );
+            WindowMainMenu.GetComponent<Animation>().Play();
         }
         WriteDebug("Exit Toggle Main Menu");
     }
