@@ -29,7 +29,7 @@ public class GameJoltController : MonoBehaviour {
 			if (Manager.Instance.CurrentUser != null)
 				SignedInHandler ();
 
-			SignedIn = Manager.Instance.CurrentUser != null ? true : false;
+			SignedIn = Manager.Instance.CurrentUser != null;
 		}
 	}
 
@@ -116,7 +116,7 @@ public class GameJoltController : MonoBehaviour {
 	{
 		// A UserID of 0 marks a guest score, so it is never highlighted even when no one is signed
 		// in.
-		return score.UserID != 0 && Manager.Instance.CurrentUser != null && Manager.Instance.CurrentUser.ID == score.UserID ? true : false;
+		return score.UserID != 0 && Manager.Instance.CurrentUser != null && Manager.Instance.CurrentUser.ID == score.UserID;
 	}
 
 	public void ToggleLeaderboard(GameObject leaderboard) {

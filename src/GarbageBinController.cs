@@ -46,7 +46,7 @@ public class GarbageBinController : MonoBehaviour
             {
                 // Each garbage piece is pushed toward the dump direction with a random spread of
                 // up to 100 so the pieces scatter.
-                t.GetComponent<Rigidbody>().AddForce((_dumpDir.transform.position - transform.position) + t.transform.position + (UnityEngine.Random.insideUnitSphere * 100));
+                t.GetComponent<Rigidbody>().AddForce((_dumpDir.transform.position - transform.position) + t.position + (UnityEngine.Random.insideUnitSphere * 100));
             }
 
             gameObject.GetComponent<Rigidbody>().isKinematic = false;
@@ -90,8 +90,8 @@ public class GarbageBinController : MonoBehaviour
                 gameObject.GetComponent<Animation>().Play();
                 // Stop before Play restarts the arm animation from the start even if it is still
                 // running from an earlier bin.
-                col.transform.GetChild(0).transform.FindChild("TruckArms").GetComponent<Animation>().Stop();
-                col.transform.GetChild(0).transform.FindChild("TruckArms").GetComponent<Animation>().Play();
+                col.transform.GetChild(0).FindChild("TruckArms").GetComponent<Animation>().Stop();
+                col.transform.GetChild(0).FindChild("TruckArms").GetComponent<Animation>().Play();
                 _dumped = true;
             }
         }
