@@ -31,7 +31,7 @@ public class GameManager : MonoBehaviour
     private float _timebonus, _restSeconds, _startTime, _gameOverDelay;
 
     //Rounded Int
-    private int _roundedRestSeconds, _displaySeconds, _displayMinutes, _countDownSeconds, _djVuCounter;
+    private int _roundedRestSeconds, _displaySeconds, _displayMinutes, _countDownSeconds, _dejaVuCounter;
 
     //Bools
     public bool GameRunning;
@@ -80,8 +80,8 @@ public class GameManager : MonoBehaviour
     private const string GpachievementJuniorDumper = "YOUR_ACHIEVEMENT_ID_JUNIOR_DUMPER";
     private const string GpachievementSeniorDumper = "YOUR_ACHIEVEMENT_ID_SENIOR_DUMPER";
     private const string GpachievementDumpingSupervisor = "YOUR_ACHIEVEMENT_ID_DUMPING_SUPERVISOR";
-    private const string GpachievementDumpsterDjVu = "YOUR_ACHIEVEMENT_ID_DUMPSTER_DJVU";
-    private const string GpachievementExtremeDumpsterDjVu = "YOUR_ACHIEVEMENT_ID_EXTREME_DUMPSTER_DJVU";
+    private const string GpachievementDumpsterDejaVu = "YOUR_ACHIEVEMENT_ID_DUMPSTER_DJVU";
+    private const string GpachievementExtremeDumpsterDejaVu = "YOUR_ACHIEVEMENT_ID_EXTREME_DUMPSTER_DJVU";
     private const string GpachievementBeginnerDumper = "YOUR_ACHIEVEMENT_ID_BEGINNER_DUMPER";
     private const string GpachievementNoviceDumper = "YOUR_ACHIEVEMENT_ID_NOVICE_DUMPER";
     private const string GpachievementAdvancedDumper = "YOUR_ACHIEVEMENT_ID_ADVANCED_DUMPER";
@@ -708,13 +708,13 @@ public class GameManager : MonoBehaviour
                 {
                     if ( _lastMove == "right" )
                     {
-                        _djVuCounter++;
+                        _dejaVuCounter++;
                     }
                     else
                     {
                         // A change of side restarts the streak at 1, not 0, because the current
                         // move counts toward it.
-                        _djVuCounter = 1;
+                        _dejaVuCounter = 1;
                     }
 
                     _lastMove = "right";
@@ -737,11 +737,11 @@ public class GameManager : MonoBehaviour
                 {
                     if ( _lastMove == "left" )
                     {
-                        _djVuCounter++;
+                        _dejaVuCounter++;
                     }
                     else
                     {
-                        _djVuCounter = 1;
+                        _dejaVuCounter = 1;
                     }
                     
                     _lastMove = "left";
@@ -880,7 +880,7 @@ public class GameManager : MonoBehaviour
 
             Audio_Good.Play();
             GetComponent<Profile.AchievementController>().HandleSingleGameAchievements(_score);
-            GetComponent<Profile.AchievementController>().HandleDejaVuAchievements(_djVuCounter);
+            GetComponent<Profile.AchievementController>().HandleDejaVuAchievements(_dejaVuCounter);
         }
     }
 
@@ -977,7 +977,7 @@ public class GameManager : MonoBehaviour
         _roundedRestSeconds = 25;
         _gameOver = false;
         _gameOverDelay = 5f;
-        _djVuCounter = 0;
+        _dejaVuCounter = 0;
         _lastMove = string.Empty;
         _currentInputTime = 0.0f;
         _averageInputTime = 0.0f;
