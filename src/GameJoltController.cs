@@ -41,7 +41,7 @@ public class GameJoltController : MonoBehaviour {
 		if (Manager.Instance.CurrentUser != null)
 			SignOut ();
 
-		MonoSingleton<GameJolt.UI.Manager>.Instance.ShowSignIn ((bool success) => {
+		GameJolt.UI.Manager.Instance.ShowSignIn ((bool success) => {
 			if (success) {
 				SignedInHandler ();
 			}
