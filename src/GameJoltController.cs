@@ -66,11 +66,9 @@ public class GameJoltController : MonoBehaviour {
 	public void SignOut() {
 		_gameManager.ToggleGameJoltButtons (false);
 
-		if (Manager.Instance.CurrentUser != null || this.SignedIn) {
-			if (Manager.Instance.CurrentUser != null)
-				Manager.Instance.CurrentUser.SignOut ();
-			this.SignedIn = false;
-		}
+		if (Manager.Instance.CurrentUser != null)
+			Manager.Instance.CurrentUser.SignOut ();
+		this.SignedIn = false;
 	}
 
 	public void PopulateLeadboard(int tableId = 0) {	
